@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Security.Cryptography;
+using Aliyun.Acs.Core;
+using Aliyun.Acs.Core.Http;
+using Aliyun.Acs.Core.Reader;
+using Aliyun.Acs.Core.Transform;
+using Aliyun.Acs.Core.Utils;
+using iotxashttp2netsdk.iot.auth.handler.ram;
+using iotxashttp2netsdk.iot.exception;
+using Aliyun.Acs.Core.Profile;
+using NLog;
+
+namespace iotxashttp2netsdk.iot.auth.handler
+{
+    /// <summary>
+    /// Exchanges a cloud access key for an IoT token and id through the RamAuth call.
+    /// </summary>
+    public class AccessKeyAuthHandler : IAuthHandler
+    {
+        private static readonly Logger logger = LogManager.GetCurrentClassLogger();
+
+        private static readonly string PRODUCT = "iot";
+
+        private Dictionary<string, string> accesskeyParams;
+
+        public AccessKeyAuthHandler(Dictionary<string, string> authParams)
+        {
+            AuthHandler(authParams);
+        }
+
+        /// <summary>
+        /// If the RamAuth call fails or returns null, only "name" is set and the token and id
+        /// params are missing.
+        /// </summary>
+        private void AuthHandler(Dictionary<string, string> authParams)
+        {
+            accesskeyParams = new Dictionary<string, string>();
+            accesskeyParams.Add("name", "aliyunak");
+            string accessKeyId = authParams["accessKey"];
+            string accessKeySecret = authParams["accessSecret"];
+            string regionId = authParams["regionId"];
+            string domain = authParams["domain"];
+
+            // Registers the given domain as the endpoint for this product and region, so the
+            // RamAuth call resolves to it.
+            DefaultProfile.AddEndpoint(regionId, regionId, PRODUCT, domain);
+            IClientProfile profile = DefaultProfile.GetProfile(regionId, accessKeyId, accessKeySecret);
+            IAcsClient client = new DefaultAcsClient(profile);
+            RamAuthResponse ramAuthResponse = null;
+            try
+            {
+                RamAuthRequest request = new RamAuthRequest("Iot", "2017-04-20", "RamAuth", "iot"); 
+                ramAuthResponse = client.GetAcsResponse(request);
+            }
+            catch (Exception e)
+            {
+                // Errors are logged and swallowed here; the missing token only shows up later,
+                // when sign-in is attempted.
+                logger.Error("get ram error:{}", e);
+            }
+
+            if (ramAuthResponse == null)
+            {
+                return;
+            }
+
+            string iotId = ramAuthResponse.IotId;
+            string iotToken = ramAuthResponse.IotToken;
+
+            accesskeyParams.Add("param-token", iotToken);
+            accesskeyParams.Add("param-iot-id", iotId);
+        }
+
+        public Dictionary<string, string> DoAuthHandler()
+        {
+            return accesskeyParams;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace iotxashttp2netsdk.iot.client
+{
+    /// <summary>
+    /// Returns whether disconnecting succeeded.
+    /// </summary>
+    public delegate bool DelegateDisconnectionHandler();
+}

@@ -1,0 +1,38 @@
+using System;
+
+namespace iotxashttp2netsdk.iot.retry
+{
+
+    /// <summary>
+    /// 重试设置
+    /// </summary>
+    public class Retry
+    {
+        /// <summary>
+        /// 构造方法
+        /// </summary>
+        public Retry(string Topic, TimeSpan IntervalTime, int RetryCount)
+        {
+            // The values are stored as given; a zero or negative RetryCount means the retry loop
+            // never runs.
+            this.Topic = Topic;
+            this.IntervalTime = IntervalTime;
+            this.RetryCount = RetryCount;
+        }
+
+        /// <summary>
+        /// Topic
+        /// </summary>
+        public string Topic { get; set; }
+
+        /// <summary>
+        /// 间隔时间
+        /// </summary>
+        public TimeSpan IntervalTime { get; set; }
+
+        /// <summary>
+        /// 重试次数
+        /// </summary>
+        public int RetryCount { get; set; }
+    }
+}
