@@ -3,8 +3,8 @@ using System.Collections.Specialized;
 using System.Net.Security;
 using System.Net.WebSockets;
 using System.Threading.Tasks;
-using HttpTwo;
-using HttpTwo.Frames;
+using iotxashttp2netsdk.iot.HttpTwo;
+using iotxashttp2netsdk.iot.HttpTwo.Frames;
 using NLog;
 
 namespace iotxashttp2netsdk.iot.client

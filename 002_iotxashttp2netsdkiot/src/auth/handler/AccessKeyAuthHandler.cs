@@ -43,9 +43,9 @@ namespace iotxashttp2netsdk.iot.auth.handler
             string regionId = authParams["regionId"];
             string domain = authParams["domain"];
 
-            // Registers the given domain as the endpoint for this product and region, so the
-            // RamAuth call resolves to it.
-            DefaultProfile.AddEndpoint(regionId, regionId, PRODUCT, domain);
+            // Registers PRODUCT + "." + regionId + domain (e.g. iot.cn-shanghai.aliyuncs.com) as
+            // the endpoint host for this product and region, so the RamAuth call resolves to it.
+            DefaultProfile.AddEndpoint(regionId, regionId, PRODUCT, PRODUCT + "." + regionId + domain);
             IClientProfile profile = DefaultProfile.GetProfile(regionId, accessKeyId, accessKeySecret);
             IAcsClient client = new DefaultAcsClient(profile);
             RamAuthResponse ramAuthResponse = null;

@@ -1,0 +1,10 @@
+// 替身 (stand-in): 云 OpenAPI 客户端库的最小可用替代, 只含本项目调用的成员。
+namespace Aliyun.Acs.Core
+{
+    /// <summary>
+    /// OpenAPI响应的基类
+    /// </summary>
+    public abstract class AcsResponse
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// 替身 (stand-in): 云 OpenAPI 客户端库的最小可用替代, 只含本项目调用的成员。
+namespace Aliyun.Acs.Core
+{
+    public interface IAcsClient
+    {
+        T GetAcsResponse<T>(RpcAcsRequest<T> request) where T : AcsResponse;
+    }
+}

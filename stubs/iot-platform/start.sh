@@ -1,0 +1,15 @@
+#!/usr/bin/env bash
+# Starts the stand-in (替身) for the cloud IoT platform: makes a self-signed certificate for
+# localhost and *.iot-as-http2.cn-shanghai.localhost once, has Mono trust it, then runs server.js.
+# API_PORT (OpenAPI, plain HTTP, default 8080) and TLS_PORT (HTTP/2, default 8443) set the ports.
+set -e
+here=$(cd "$(dirname "$0")" && pwd)
+export CERT_DIR=${CERT_DIR:-$here/.cert}
+if [ ! -f "$CERT_DIR/cert.pem" ]; then
+    mkdir -p "$CERT_DIR"
+    openssl req -x509 -newkey rsa:2048 -nodes -days 365 -subj "/CN=localhost" \
+        -addext "subjectAltName=DNS:localhost,DNS:*.iot-as-http2.cn-shanghai.localhost" \
+        -keyout "$CERT_DIR/key.pem" -out "$CERT_DIR/cert.pem" 2>/dev/null
+    cert-sync --user "$CERT_DIR/cert.pem" >&2
+fi
+exec node "$here/server.js"
