@@ -265,7 +265,7 @@ namespace iotxashttp2netsdk.iot.HttpTwo
             }
             catch (Exception e)
             {
-                logger.Error("handle frame error:{0}", e);
+                logger.Error(e, "handle frame error");
             }
             if ((frame.Type == FrameType.Headers || frame.Type == FrameType.Continuation) && frame.HasFlag(Frame.FLAG_END_HEADERS))
             {
