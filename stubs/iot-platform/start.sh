@@ -7,9 +7,11 @@ here=$(cd "$(dirname "$0")" && pwd)
 export CERT_DIR=${CERT_DIR:-$here/.cert}
 if [ ! -f "$CERT_DIR/cert.pem" ]; then
     mkdir -p "$CERT_DIR"
-    openssl req -x509 -newkey rsa:2048 -nodes -days 365 -subj "/CN=localhost" \
+    # a subject of its own: Mono's store files certificates by subject, another checkout's would clash
+    openssl req -x509 -newkey rsa:2048 -nodes -days 365 -subj "/O=iot-platform $(date +%s%N)/CN=localhost" \
         -addext "subjectAltName=DNS:localhost,DNS:*.iot-as-http2.cn-shanghai.localhost" \
         -keyout "$CERT_DIR/key.pem" -out "$CERT_DIR/cert.pem" 2>/dev/null
-    cert-sync --user "$CERT_DIR/cert.pem" >&2
 fi
+# cert-sync makes Mono's user store trust exactly this certificate
+cert-sync --user "$CERT_DIR/cert.pem" >&2
 exec node "$here/server.js"
