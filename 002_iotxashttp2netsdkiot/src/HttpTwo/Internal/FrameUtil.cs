@@ -10,15 +10,11 @@ namespace iotxashttp2netsdk.iot.HttpTwo.Internal
     {
         public static uint ReadUInt31(byte[] data, int offset)
         {
-            if (data.Length < offset + 4)
-            {
-                throw new IOException("frame payload too short");
-            }
             return (uint)(((data[offset] & 0x7F) << 24) | (data[offset + 1] << 16) | (data[offset + 2] << 8) | data[offset + 3]);
         }
 
         /// <summary>
-        /// 去掉PADDED标志的填充长度字节和末尾的填充, 再跳过skip个字节
+        /// 去掉PADDED标志的填充长度字节和末尾的填充, 再跳过skip个字节(优先级, stream id等)
         /// </summary>
         public static byte[] RemovePadding(byte[] payload, byte flags, int skip)
         {
@@ -32,7 +28,7 @@ namespace iotxashttp2netsdk.iot.HttpTwo.Internal
             start += skip;
             if (end < start)
             {
-                throw new IOException("invalid frame padding");
+                throw new IOException("frame payload too short");
             }
             byte[] result = new byte[end - start];
             Array.Copy(payload, start, result, 0, result.Length);
