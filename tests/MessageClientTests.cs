@@ -116,6 +116,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ReceivesPastTheInitialFlowControlWindow()
+        {
+            Connect(DeviceProfile("demoDeviceSecret"));
+            client.DoSubscribe(Device + "/user/get", callback, Reply);
+            NextReply();
+            string large = new string('x', 15000);
+            for (int i = 0; i < 6; i++)
+            {
+                Publish(Device + "/user/get", large + i, 0);
+                Assert.Equal(large + i, callback.Next().Item2);
+            }
+        }
+
+        [Fact]
         public void CommitSuccessAcksAQos1MessageByItselfAndCommitFailureDoesNot()
         {
             Connect(DeviceProfile("demoDeviceSecret"));
