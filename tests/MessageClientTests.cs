@@ -78,9 +78,7 @@ namespace Tests
         [Fact]
         public void UnsubscribeStopsTheMessagesOfItsTopic()
         {
-            Connect(DeviceProfile("demoDeviceSecret"));
-            client.DoSubscribe(Device + "/user/get", callback, Reply);
-            NextReply();
+            ConnectAndSubscribe();
             client.DoUnSubscribe(Device + "/user/get", Reply);
             Http2Response unsubscribed = NextReply();
             Assert.Equal("200", unsubscribed.Code);
@@ -88,7 +86,7 @@ namespace Tests
 
             Publish(Device + "/user/get", "late", 0);
             Assert.True(platform.WaitForLine("pub " + Device + "/user/get late"));
-            Assert.True(callback.Received.IsEmpty);
+            Assert.Equal(0, callback.Messages.Count);
         }
 
         [Fact]
@@ -118,9 +116,7 @@ namespace Tests
         [Fact]
         public void ReceivesPastTheInitialFlowControlWindow()
         {
-            Connect(DeviceProfile("demoDeviceSecret"));
-            client.DoSubscribe(Device + "/user/get", callback, Reply);
-            NextReply();
+            ConnectAndSubscribe();
             string large = new string('x', 15000);
             for (int i = 0; i < 6; i++)
             {
@@ -132,9 +128,7 @@ namespace Tests
         [Fact]
         public void CommitSuccessAcksAQos1MessageByItselfAndCommitFailureDoesNot()
         {
-            Connect(DeviceProfile("demoDeviceSecret"));
-            client.DoSubscribe(Device + "/user/get", callback, Reply);
-            NextReply();
+            ConnectAndSubscribe();
             callback.Action = ConsumeAction.CommitFailure;
             Publish(Device + "/user/get", "kept", 1);
             callback.Next();
@@ -150,9 +144,7 @@ namespace Tests
         [Fact]
         public void ManualAckRepliesToTheAckDelegate()
         {
-            Connect(DeviceProfile("demoDeviceSecret"));
-            client.DoSubscribe(Device + "/user/get", callback, Reply);
-            NextReply();
+            ConnectAndSubscribe();
             callback.Action = ConsumeAction.CommitFailure;
             Publish(Device + "/user/get", "by hand", 1);
             Http2ConsumeMessage message = callback.Messages.Take();
@@ -188,6 +180,13 @@ namespace Tests
             }
             Assert.True(PlatformStandIn.WaitFor(() => client.IsConnection(), 25000));
             Assert.Single(ConnectionImpl.AllConnections);
+        }
+
+        private void ConnectAndSubscribe()
+        {
+            Connect(DeviceProfile("demoDeviceSecret"));
+            client.DoSubscribe(Device + "/user/get", callback, Reply);
+            NextReply();
         }
 
         private Profile Profile()
@@ -250,15 +249,12 @@ namespace Tests
 
         private class Callback : IHttp2MessageCallback
         {
-            public readonly System.Collections.Concurrent.BlockingCollection<Http2ConsumeMessage> Messages = new BlockingCollection<Http2ConsumeMessage>();
+            public readonly BlockingCollection<Http2ConsumeMessage> Messages = new BlockingCollection<Http2ConsumeMessage>();
 
             public ConsumeAction Action = ConsumeAction.CommitSuccess;
 
-            public ConcurrentQueue<Http2ConsumeMessage> Received = new ConcurrentQueue<Http2ConsumeMessage>();
-
             public ConsumeAction Consume(Http2ConsumeMessage http2ConsumeMessage)
             {
-                Received.Enqueue(http2ConsumeMessage);
                 Messages.Add(http2ConsumeMessage);
                 return Action;
             }
