@@ -48,6 +48,7 @@ namespace aliyServerApi
         private static TextBox tbMsgRecieve;
         private static TextBox tbMsgPublish;
         private Thread threadReceive;
+        private IMessageClient messageClient;
         private static bool flag;
         private aliyServerApi.model.ModelConfigInfo confObj = null;
         private System.ComponentModel.IContainer components = null;
@@ -383,7 +384,7 @@ namespace aliyServerApi
             profile.Url = regionEndpoint;
             profile.CleanSession = false;
             profile.GetAccessKeyAuthParams();
-            IMessageClient messageClient = new MessageClient(profile);
+            messageClient = new MessageClient(profile);
 
             // connect backend
             messageClient.DoConnection(this);
@@ -437,6 +438,7 @@ namespace aliyServerApi
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
         {
             flag = false;
+            messageClient?.DoDisconnection();
         }
 
 
