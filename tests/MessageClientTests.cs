@@ -1,8 +1,11 @@
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using iotxashttp2netsdk.iot.auth.common;
+using iotxashttp2netsdk.iot.auth.handler;
 using iotxashttp2netsdk.iot.callback;
 using iotxashttp2netsdk.iot.connection;
 using iotxashttp2netsdk.iot.message;
@@ -38,7 +41,9 @@ namespace Tests
         [Fact]
         public void ConnectsWithDeviceAndAppKeySignInButNotWithAWrongSecret()
         {
-            Assert.True(Connect(DeviceProfile("demoDeviceSecret")).IsConnection());
+            Profile device = DeviceProfile("demoDeviceSecret");
+            Assert.Matches("^[0-9]+$", AuthHandlerFactory.GetAuthHandler(device).DoAuthHandler()["param-timestamp"]);
+            Assert.True(Connect(device).IsConnection());
             Assert.True(client.DoDisconnection());
             Profile appKey = Profile();
             appKey.AppKey = "demoAppKey";
@@ -58,21 +63,26 @@ namespace Tests
             Connect(DeviceProfile("demoDeviceSecret"));
             Callback plain = new Callback();
             Callback filtered = new Callback();
+            Callback singleLevel = new Callback();
             client.DoSubscribe(Device + "/user/get", plain, Reply);
             client.DoSubscribe("/a1demoProduct/+/user/#", filtered, Reply);
+            client.DoSubscribe("/a1demoProduct/+/thing/status", singleLevel, Reply);
             client.DoSubscribe(Device + "/thing/event", Reply);
             Http2Response subscribed = NextReply();
             Assert.Equal("200", subscribed.Code);
             Assert.Equal(Device + "/user/get", subscribed.Message.Topic);
             NextReply();
             NextReply();
+            NextReply();
 
             Publish(Device + "/user/get", "one", 0);
             Publish(Device + "/user/a/b", "two", 0);
             Publish(Device + "/thing/event", "three", 0);
+            Publish(Device + "/thing/status", "four", 0);
             Assert.Equal("one", plain.Next().Item2);
             Assert.Equal(Device + "/user/a/b", filtered.Next().Item1);
             Assert.Equal("three", callback.Next().Item2);
+            Assert.Equal("four", singleLevel.Next().Item2);
         }
 
         [Fact]
@@ -111,6 +121,14 @@ namespace Tests
             {
                 platform.Start();
             }
+
+            // After a send that goes out, the next failure is retried as often again.
+            ((MessageClient)client).CreateNewConnection(platform.Url);
+            new ConnectionImpl().RemoveConnection(ConnectionImpl.AllConnections.First(c => c.IsClosed));
+            Publish(Device + "/user/get", "sent", 1);
+            ConnectionImpl.AllConnections.Single().Close();
+            client.DoPublish(Device + "/user/get", Message("lost again", 1), Reply);
+            Assert.Equal(2 * (1 + 2), log.Logs.Count(l => l.Contains("publish message error")));
         }
 
         [Fact]
@@ -139,6 +157,9 @@ namespace Tests
             string doneId = replies.Last().Message.MessageId;
             Assert.True(platform.WaitForLine("ack " + Device + "/user/get " + doneId));
             Assert.DoesNotContain("ack " + Device + "/user/get " + failedId, platform.Lines());
+            // Every request's topic is let go once its response has ended.
+            ICollection pending = (ICollection)typeof(MessageClient).GetField("reqInfos", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.True(PlatformStandIn.WaitFor(() => pending.Count == 0, 5000), pending.Count + " requests kept");
         }
 
         [Fact]
@@ -167,12 +188,17 @@ namespace Tests
         [Fact]
         public void GoAwayDropsTheConnectionAndTheTimerOpensANewOne()
         {
+            Connect(DeviceProfile("demoDeviceSecret")).DoDisconnection();
             Connect(DeviceProfile("demoDeviceSecret"));
             platform.Stop("TERM");
             try
             {
                 Assert.True(PlatformStandIn.WaitFor(() => !client.IsConnection(), 5000));
                 Assert.True(PlatformStandIn.WaitFor(() => log.Logs.Any(l => l.Contains("server shutting down")), 5000), string.Join("\n", log.Logs));
+                // Each tick tries one new connection, however many connections were opened before.
+                Assert.True(PlatformStandIn.WaitFor(() => log.Logs.Any(l => l.Contains("create new connection error")), 11000));
+                System.Threading.Thread.Sleep(1000);
+                Assert.Equal(1, log.Logs.Count(l => l.Contains("create new connection error")));
             }
             finally
             {

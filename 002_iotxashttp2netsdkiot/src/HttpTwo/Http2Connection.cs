@@ -271,6 +271,13 @@ namespace iotxashttp2netsdk.iot.HttpTwo
             {
                 http2Stream.OnHeadersHandled();
             }
+            if ((frame.Type == FrameType.Data || frame.Type == FrameType.Headers) && frame.HasFlag(Frame.FLAG_END_STREAM))
+            {
+                //服务端结束了该stream, 移除它的登记
+                streams.TryRemove(frame.StreamIdentifier, out _);
+                ListenerDict.TryRemove(frame.StreamIdentifier, out _);
+                ReqStreamInfos.TryRemove(frame.StreamIdentifier, out _);
+            }
         }
     }
 }

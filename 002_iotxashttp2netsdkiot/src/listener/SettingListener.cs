@@ -35,6 +35,11 @@ namespace iotxashttp2netsdk.iot.listener
         /// </summary>
         private static System.Timers.Timer createConnection = new System.Timers.Timer(10000);
 
+        /// <summary>
+        /// The timer's one handler, registered by the first settings frame.
+        /// </summary>
+        private static ElapsedEventHandler createConnectionHandler;
+
         public SettingListener()
         {
         }
@@ -51,7 +56,11 @@ namespace iotxashttp2netsdk.iot.listener
         public void OnSettingHandler(SettingsFrame frame)
         {
             //定时器监测连接数,如果为空则重新创建
-            createConnection.Elapsed+=new ElapsedEventHandler((object send, ElapsedEventArgs e) => UpdateConnectionCount());
+            ElapsedEventHandler handler = new ElapsedEventHandler((object send, ElapsedEventArgs e) => UpdateConnectionCount());
+            if (Interlocked.CompareExchange(ref createConnectionHandler, handler, null) == null)
+            {
+                createConnection.Elapsed += handler;
+            }
             createConnection.Start();
             Dictionary<char, long> settings = frame.settings;
             // The timer starts even when the frame carries no 'c' setting.

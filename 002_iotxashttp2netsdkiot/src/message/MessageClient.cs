@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
@@ -68,14 +69,14 @@ namespace iotxashttp2netsdk.iot.message
 
         private const string ASYNC_STATE = "complete ok";
 
-        //响应header
-        private static NameValueCollection responseHeaders;
+        //响应header, 按stream保存: 请求的用请求id, 推送的用连接id加stream id; stream结束时移除
+        private static ConcurrentDictionary<string, NameValueCollection> streamHeaders;
 
         //订阅信息集合
         private static List<SubscribeInfo> subscribeInfos;
 
         //请求信息,rid,topic
-        private static Dictionary<string, string> reqInfos;
+        private static ConcurrentDictionary<string, string> reqInfos;
 
         //重发信息集合
         private static List<Retry> retryInfos;
@@ -146,7 +147,8 @@ namespace iotxashttp2netsdk.iot.message
             cleanSession = profile.CleanSession;
             hpackDecoder = new HttpTwo.HPack.Decoder(8192, 4096);
             subscribeInfos = new List<SubscribeInfo>();
-            reqInfos = new Dictionary<string, string>();
+            streamHeaders = new ConcurrentDictionary<string, NameValueCollection>();
+            reqInfos = new ConcurrentDictionary<string, string>();
             retryInfos = new List<Retry>();
             connectionImpl = new ConnectionImpl();
             // Constructing NlogInit replaces the global NLog configuration as a side effect.
@@ -267,8 +269,8 @@ namespace iotxashttp2netsdk.iot.message
             try
             {
                 string rid = Guid.NewGuid().ToString();
-                // Dictionary.Add throws on a duplicate key. A new GUID per call keeps keys unique.
-                reqInfos.Add(rid, topic);
+                // A new GUID per call keeps keys unique. The entry is removed when its response ends.
+                reqInfos.TryAdd(rid, topic);
                 DelegateConnStateHandler connStateHandler = connClient.SendConnStateRequest;
                 // The rid travels with the stream so the listener can look the topic up again in
                 // reqInfos.
@@ -303,7 +305,7 @@ namespace iotxashttp2netsdk.iot.message
             {
                 string rid = Guid.NewGuid().ToString();
                 // Records the topic so OnUnSubscribeDataRead can put it on the response message.
-                reqInfos.Add(rid, topic);
+                reqInfos.TryAdd(rid, topic);
 
                 DelegateConnStateHandler connStateHandler = connClient.SendConnStateRequest;
                 IAsyncResult async = connStateHandler.BeginInvoke(connection, subscribeHeaders, null, new UnSubscribeListener(), rid, null, ASYNC_STATE);
@@ -343,10 +345,12 @@ namespace iotxashttp2netsdk.iot.message
             try
             {
                 string rid = Guid.NewGuid().ToString();
-                reqInfos.Add(rid, topic);
+                reqInfos.TryAdd(rid, topic);
                 DelegateConnStateHandler connStateHandler = connClient.SendConnStateRequest;
                 IAsyncResult async = connStateHandler.BeginInvoke(connection, PublishHeaders, message.Payload, new PublishListener(), rid, null, ASYNC_STATE);
                 connStateHandler.EndInvoke(async);
+                // A send that went out gives the topic its full retry count again.
+                retryInfos.RemoveAll(x => x.Topic.Equals(topic));
 
             }catch (Exception e){
                 logger.Error("publish message error, cause error message:{}", e.Message);
@@ -427,7 +431,11 @@ namespace iotxashttp2netsdk.iot.message
             try
             {
                 string rid = Guid.NewGuid().ToString();
-                reqInfos.Add(rid, topic);
+                // Only a listener reads the topic back, so an auto-ack records none.
+                if (listener != null)
+                {
+                    reqInfos.TryAdd(rid, topic);
+                }
                 DelegateConnStateHandler connStateHandler = connClient.SendConnStateRequest;
                 IAsyncResult async = connStateHandler.BeginInvoke(connection, ackHeaders, null, listener, rid, null, ASYNC_STATE);
                 connStateHandler.EndInvoke(async);
@@ -480,9 +488,9 @@ namespace iotxashttp2netsdk.iot.message
             Tuple<List<byte>, List<byte>> tupleData = frames.ParseFrames(f);
             List<byte> headerData = tupleData.Item1;
             List<byte> messageData = tupleData.Item2;
+            NameValueCollection responseHeaders = StreamHeaders(connection.ConnectionId + "/" + f.StreamIdentifier, f, headerData);
             if (headerData.Count > 0)
             {
-                responseHeaders = ParseHeaderData(headerData.ToArray());
                 //设置Http2连接状态为AUTHORIZED
                 if (Codes.Success.Equals(responseHeaders[RESPONSE_STATUS]))
                 {
@@ -495,8 +503,7 @@ namespace iotxashttp2netsdk.iot.message
                 Http2ConsumeMessage http2ConsumeMessage = new Http2ConsumeMessage();
                 http2ConsumeMessage.Payload = messageData.ToArray();
                 http2ConsumeMessage.Connection = connection;
-                // This assumes a header block has already been parsed. Without one,
-                // responseHeaders is still null.
+                // Without a header block on this stream, responseHeaders is empty.
                 if (responseHeaders.Count > 0)
                 {
                     http2ConsumeMessage.MessageId = responseHeaders[MESSAGE_ID];
@@ -568,8 +575,9 @@ namespace iotxashttp2netsdk.iot.message
         }
 
         /// <summary>
-        /// Only filters ending in "#" ever match. "+" and "#" each accept any single segment up to
-        /// the filter's length. For example, "/a/+/#" matches "/a/b/c/d" but not "/a".
+        /// "+" and "#" each accept any single segment up to the filter's length; past it, only a
+        /// filter ending in "#" accepts more. For example, "/a/+/#" matches "/a/b/c/d" but not
+        /// "/a", and "/a/+/c" matches "/a/b/c" but not "/a/b/c/d".
         /// </summary>
         private bool isMatch(string topicFullName, string topicFilter)
         {
@@ -581,8 +589,8 @@ namespace iotxashttp2netsdk.iot.message
             {
                 return false;
             }
-            if (!"#".Equals(topics[topics.Length - 1]))
-            {//以#结尾
+            if (!"#".Equals(topics[topics.Length - 1]) && topicRealNames.Length != topics.Length)
+            {//不以#结尾时层级数须相同
                 return false;
             }
             for (var i = 0; i < topics.Length; i++)
@@ -607,10 +615,7 @@ namespace iotxashttp2netsdk.iot.message
             Tuple<List<byte>, List<byte>> tupleData = frames.ParseFrames(f);
             List<byte> headerData = tupleData.Item1;
             List<byte> messageData = tupleData.Item2;
-            if (headerData.Count > 0)
-            {
-                responseHeaders = ParseHeaderData(headerData.ToArray());
-            }
+            NameValueCollection responseHeaders = StreamHeaders(reqId, f, headerData);
             if (messageData.Count > 0)
             {
                 Http2Response http2Response = new Http2Response();
@@ -631,6 +636,7 @@ namespace iotxashttp2netsdk.iot.message
                 }
                 publishDelegateHandler(http2Response);
             }
+            RemoveReqInfo(f, reqId);
         }
         /// <summary>
         /// 处理取消订阅回调
@@ -642,10 +648,7 @@ namespace iotxashttp2netsdk.iot.message
             Tuple<List<byte>, List<byte>> tupleData = frames.ParseFrames(f);
             List<byte> headerData = tupleData.Item1;
             List<byte> messageData = tupleData.Item2;
-            if (headerData.Count > 0)
-            {
-                responseHeaders = ParseHeaderData(headerData.ToArray());
-            }
+            NameValueCollection responseHeaders = StreamHeaders(reqId, f, headerData);
             if (messageData.Count > 0)
             {
                 Http2Response http2Response = new Http2Response();
@@ -661,6 +664,7 @@ namespace iotxashttp2netsdk.iot.message
                 unSubscribeDelegateHandler(http2Response);
 
             }
+            RemoveReqInfo(f, reqId);
         }
         /// <summary>
         /// 处理订阅回调
@@ -672,10 +676,7 @@ namespace iotxashttp2netsdk.iot.message
             Tuple<List<byte>, List<byte>> tupleData = frames.ParseFrames(f);
             List<byte> headerData = tupleData.Item1;
             List<byte> messageData = tupleData.Item2;
-            if (headerData.Count > 0)
-            {
-                responseHeaders = ParseHeaderData(headerData.ToArray());
-            }
+            NameValueCollection responseHeaders = StreamHeaders(reqId, f, headerData);
             if (messageData.Count > 0)
             {
                 Http2Response http2Response = new Http2Response();
@@ -689,7 +690,7 @@ namespace iotxashttp2netsdk.iot.message
                 http2Response.Message = message;
                 subscribeDelegateHandler(http2Response);
             }
-
+            RemoveReqInfo(f, reqId);
         }
 
         /// <summary>
@@ -702,10 +703,7 @@ namespace iotxashttp2netsdk.iot.message
             Tuple<List<byte>, List<byte>> tupleData = frames.ParseFrames(f);
             List<byte> headerData = tupleData.Item1;
             List<byte> messageData = tupleData.Item2;
-            if (headerData.Count > 0)
-            {
-                responseHeaders = ParseHeaderData(headerData.ToArray());
-            }
+            NameValueCollection responseHeaders = StreamHeaders(reqId, f, headerData);
             if (messageData.Count > 0)
             {
                 Http2Response http2Response = new Http2Response();
@@ -719,6 +717,7 @@ namespace iotxashttp2netsdk.iot.message
                 http2Response.Message = message;
                 ackDelegateHandler(http2Response);
             }
+            RemoveReqInfo(f, reqId);
         }
 
         /// <summary>
@@ -748,6 +747,31 @@ namespace iotxashttp2netsdk.iot.message
             Http2Decoder http2Decoder = new Http2Decoder();
             var responseHeaders = http2Decoder.Http2HeaderDecoder(hpackDecoder, data);
             return responseHeaders;
+        }
+
+        /// <summary>
+        /// 取stream的响应header: 帧带header时解析并保存, stream结束时移除; 没有则为空集合
+        /// </summary>
+        private static NameValueCollection StreamHeaders(string streamKey, Frame f, List<byte> headerData)
+        {
+            if (headerData.Count > 0)
+            {
+                streamHeaders[streamKey] = ParseHeaderData(headerData.ToArray());
+            }
+            NameValueCollection headers;
+            bool found = f.HasFlag(Frame.FLAG_END_STREAM) ? streamHeaders.TryRemove(streamKey, out headers) : streamHeaders.TryGetValue(streamKey, out headers);
+            return found ? headers : new NameValueCollection();
+        }
+
+        /// <summary>
+        /// 请求的响应结束后移除其请求信息
+        /// </summary>
+        private static void RemoveReqInfo(Frame f, string reqId)
+        {
+            if (f.HasFlag(Frame.FLAG_END_STREAM))
+            {
+                reqInfos.TryRemove(reqId, out _);
+            }
         }
 
         private Uri GetUri(string path)

@@ -13,8 +13,7 @@ namespace iotxashttp2netsdk.iot.auth.common
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();
 
         /// <summary>
-        /// Decodes one HPACK header block. On error it logs and returns the headers read so far,
-        /// which may be none.
+        /// Decodes one HPACK header block. On error it logs, ends the block and returns no headers.
         /// </summary>
         public NameValueCollection Http2HeaderDecoder(HttpTwo.HPack.Decoder hpackDecoder, byte[] data)
         {
@@ -33,6 +32,8 @@ namespace iotxashttp2netsdk.iot.auth.common
             catch (Exception e)
             {
                  logger.Error("parse header error:{}", e);
+                 hpackDecoder.EndHeaderBlock();
+                 headers.Clear();
             }
 
             return headers;

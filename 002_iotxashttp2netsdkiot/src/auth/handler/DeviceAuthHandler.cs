@@ -33,7 +33,7 @@ namespace iotxashttp2netsdk.iot.auth.handler
                 deviceParams.Add(kvp.Key, kvp.Value);
  
             // generator sign content
-            string timestamp = Convert.ToString((DateTime.UtcNow - Jan1st1970).TotalMilliseconds);
+            string timestamp = Convert.ToString((long)(DateTime.UtcNow - Jan1st1970).TotalMilliseconds);
             string productKey = authParams["param-product-key"];
             string deviceName = authParams["param-device-name"];
             string clientId = authParams["param-client-id"];
