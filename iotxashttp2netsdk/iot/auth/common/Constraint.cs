@@ -1,8 +1,7 @@
 namespace iotxashttp2netsdk.iot.auth.common
 {
     /// <summary>
-    /// Key names for auth params; they must match the literal strings used in Profile and in the
-    /// handlers.
+    /// Key names and sign-in types of the auth params, as Profile and the handlers use them.
     /// </summary>
     public class Constraint
     {

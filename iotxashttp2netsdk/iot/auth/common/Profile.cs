@@ -54,9 +54,9 @@ namespace iotxashttp2netsdk.iot.auth.common
             ArgumentHelper.RequireNotNullOrEmpty(AppSecret, "AppSecret");
             AuthParams = new Dictionary<string, string>();
 
-            AuthParams.Add("name", "appkey");
-            AuthParams.Add("param-app-key", AppKey);
-            AuthParams.Add("appSecret", AppSecret);
+            AuthParams.Add(Constraint.AUTH_TYPE, Constraint.AUTH_TYPE_APP_KEY);
+            AuthParams.Add(Constraint.PARAM_APP_KEY, AppKey);
+            AuthParams.Add(Constraint.PARAM_APP_SECRET, AppSecret);
             IsMultiConnection = true;
             return AuthParams;
         }
@@ -74,11 +74,11 @@ namespace iotxashttp2netsdk.iot.auth.common
 
             AuthParams = new Dictionary<string, string>();
 
-            AuthParams.Add("name", "aliyunak");
-            AuthParams.Add("accessKey", AccessKey);
-            AuthParams.Add("accessSecret", AccessSecret);
-            AuthParams.Add("regionId", RegionId);
-            AuthParams.Add("domain", Domain);
+            AuthParams.Add(Constraint.AUTH_TYPE, Constraint.AUTH_TYPE_ACCESS_KEY);
+            AuthParams.Add(Constraint.PARAM_ACCESS_KEY, AccessKey);
+            AuthParams.Add(Constraint.PARAM_ACCESS_SECRET, AccessSecret);
+            AuthParams.Add(Constraint.REGION_ID, RegionId);
+            AuthParams.Add(Constraint.DOMAIN, Domain);
             IsMultiConnection = true;
             return AuthParams;
         }
@@ -96,11 +96,11 @@ namespace iotxashttp2netsdk.iot.auth.common
 
             AuthParams = new Dictionary<string, string>();
 
-            AuthParams.Add("name", "devicename");
-            AuthParams.Add("param-product-key", ProductKey);
-            AuthParams.Add("param-device-name", DeviceName);
-            AuthParams.Add("deviceSecret", DeviceSecret);
-            AuthParams.Add("param-client-id", ClientId);
+            AuthParams.Add(Constraint.AUTH_TYPE, Constraint.AUTH_TYPE_DEVICE_NAME);
+            AuthParams.Add(Constraint.PARAM_PRODUCT_KEY, ProductKey);
+            AuthParams.Add(Constraint.PARAM_DEVICE_NAME, DeviceName);
+            AuthParams.Add(Constraint.PARAM_DEVICE_SECRET, DeviceSecret);
+            AuthParams.Add(Constraint.PARAM_CLIENT_ID, ClientId);
             IsMultiConnection = false;
             return AuthParams;
         }

@@ -7,6 +7,7 @@ using Aliyun.Acs.Core.Http;
 using Aliyun.Acs.Core.Reader;
 using Aliyun.Acs.Core.Transform;
 using Aliyun.Acs.Core.Utils;
+using iotxashttp2netsdk.iot.auth.common;
 using iotxashttp2netsdk.iot.auth.handler.ram;
 using iotxashttp2netsdk.iot.exception;
 using Aliyun.Acs.Core.Profile;
@@ -37,11 +38,11 @@ namespace iotxashttp2netsdk.iot.auth.handler
         private void AuthHandler(Dictionary<string, string> authParams)
         {
             accesskeyParams = new Dictionary<string, string>();
-            accesskeyParams.Add("name", "aliyunak");
-            string accessKeyId = authParams["accessKey"];
-            string accessKeySecret = authParams["accessSecret"];
-            string regionId = authParams["regionId"];
-            string domain = authParams["domain"];
+            accesskeyParams.Add(Constraint.AUTH_TYPE, Constraint.AUTH_TYPE_ACCESS_KEY);
+            string accessKeyId = authParams[Constraint.PARAM_ACCESS_KEY];
+            string accessKeySecret = authParams[Constraint.PARAM_ACCESS_SECRET];
+            string regionId = authParams[Constraint.REGION_ID];
+            string domain = authParams[Constraint.DOMAIN];
 
             // Registers PRODUCT + "." + regionId + domain (e.g. iot.cn-shanghai.aliyuncs.com) as
             // the endpoint host for this product and region, so the RamAuth call resolves to it.
@@ -69,8 +70,8 @@ namespace iotxashttp2netsdk.iot.auth.handler
             string iotId = ramAuthResponse.IotId;
             string iotToken = ramAuthResponse.IotToken;
 
-            accesskeyParams.Add("param-token", iotToken);
-            accesskeyParams.Add("param-iot-id", iotId);
+            accesskeyParams.Add(Constraint.PARAM_IOT_TOKEN, iotToken);
+            accesskeyParams.Add(Constraint.PARAM_IOT_ID, iotId);
         }
 
         public Dictionary<string, string> DoAuthHandler()

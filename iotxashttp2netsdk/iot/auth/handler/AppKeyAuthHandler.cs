@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using Aliyun.Acs.Core.Utils;
+using iotxashttp2netsdk.iot.auth.common;
 
 namespace iotxashttp2netsdk.iot.auth.handler
 {
@@ -34,7 +35,7 @@ namespace iotxashttp2netsdk.iot.auth.handler
             {
                 appKeyParams.Add(kvp.Key, kvp.Value);
             }
-            string appSecret = authParams["appSecret"];
+            string appSecret = authParams[Constraint.PARAM_APP_SECRET];
 
             // The random value is between 0 and 19 inclusive; for example, 7 gives the signed
             // content "random=7".
@@ -51,12 +52,12 @@ namespace iotxashttp2netsdk.iot.auth.handler
                 stringBuilder.AppendFormat("{0:x2}", b);
 
             string sign = stringBuilder.ToString();
-            appKeyParams.Add("param-sign", sign);
-            appKeyParams.Add("param-random", random);
+            appKeyParams.Add(Constraint.PARAM_SIGN, sign);
+            appKeyParams.Add(Constraint.PARAM_RANDOM, random);
             appKeyParams.Add(PARAM_SIGN_METHOD, HMAC_MD5);
 
             // The secret is removed after signing so it is not sent with the other params.
-            appKeyParams.Remove("appSecret");
+            appKeyParams.Remove(Constraint.PARAM_APP_SECRET);
         }
 
         public Dictionary<string, string> DoAuthHandler()

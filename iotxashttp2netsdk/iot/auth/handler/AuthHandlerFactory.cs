@@ -14,15 +14,15 @@ namespace iotxashttp2netsdk.iot.auth.handler
         {
 
             var authParams = profile.AuthParams;
-            string authType = authParams["name"];
+            string authType = authParams[Constraint.AUTH_TYPE];
 
             switch (authType) 
             {
-                case "appkey":
+                case Constraint.AUTH_TYPE_APP_KEY:
                     return new AppKeyAuthHandler(authParams);
-                case "devicename":
+                case Constraint.AUTH_TYPE_DEVICE_NAME:
                     return new DeviceAuthHandler(authParams);
-                case "aliyunak":
+                case Constraint.AUTH_TYPE_ACCESS_KEY:
                     return new AccessKeyAuthHandler(authParams);
                 default :
                     // An unknown name, or a missing name key, fails here and never at sign-in.

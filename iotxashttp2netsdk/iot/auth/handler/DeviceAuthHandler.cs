@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using Aliyun.Acs.Core.Utils;
+using iotxashttp2netsdk.iot.auth.common;
 
 namespace iotxashttp2netsdk.iot.auth.handler
 {
@@ -34,10 +35,10 @@ namespace iotxashttp2netsdk.iot.auth.handler
  
             // generator sign content
             string timestamp = Convert.ToString((long)(DateTime.UtcNow - Jan1st1970).TotalMilliseconds);
-            string productKey = authParams["param-product-key"];
-            string deviceName = authParams["param-device-name"];
-            string clientId = authParams["param-client-id"];
-            string deviceSecret = authParams["deviceSecret"];
+            string productKey = authParams[Constraint.PARAM_PRODUCT_KEY];
+            string deviceName = authParams[Constraint.PARAM_DEVICE_NAME];
+            string clientId = authParams[Constraint.PARAM_CLIENT_ID];
+            string deviceSecret = authParams[Constraint.PARAM_DEVICE_SECRET];
 
             // generator content
             string content = "clientId"+clientId+"deviceName"+deviceName+"productKey"+productKey+"timestamp"+timestamp;
@@ -57,7 +58,7 @@ namespace iotxashttp2netsdk.iot.auth.handler
             deviceParams.Add(PARAM_SIGN, sign);
 
             // The secret is removed only after the sign has been computed from it.
-            deviceParams.Remove("deviceSecret");
+            deviceParams.Remove(Constraint.PARAM_DEVICE_SECRET);
         }
 
         public Dictionary<string, string> DoAuthHandler()
