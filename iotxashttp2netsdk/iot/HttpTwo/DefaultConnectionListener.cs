@@ -29,25 +29,25 @@ namespace iotxashttp2netsdk.iot.HttpTwo
         public void OnDataRead(Http2Stream stream, Frame frame, Http2Connection connection)
         {
             //settingframe
-            if (frame is SettingsFrame)
+            if (frame is SettingsFrame settingsFrame)
             {
-                settingListener.OnSettingHandler((SettingsFrame)frame);
+                settingListener.OnSettingHandler(settingsFrame);
 
-            }else if (frame is GoAwayFrame) //goaway frame
+            }else if (frame is GoAwayFrame goAwayFrame) //goaway frame
             {
                 // GoAway removes this connection from the shared pool before the cause is logged.
                 ConnectionImpl connectionImpl = new ConnectionImpl();
                 connectionImpl.RemoveConnection(connection);
                 try
                 {
-                    if (((GoAwayFrame)frame).AdditionalDebugData != null)
+                    if (goAwayFrame.AdditionalDebugData != null)
                     {
-                        logger.Warn("connection go away cause:{}", Encoding.Default.GetString(((GoAwayFrame)frame).AdditionalDebugData));
+                        logger.Warn("connection go away cause:{}", Encoding.Default.GetString(goAwayFrame.AdditionalDebugData));
                     }
                     else
 	                {
                         // This branch only runs when the debug data is null.
-                        logger.Warn("connection go away cause array:{}", ((GoAwayFrame)frame).AdditionalDebugData);
+                        logger.Warn("connection go away cause array:{}", goAwayFrame.AdditionalDebugData);
                     }
                    
                 }
@@ -59,9 +59,7 @@ namespace iotxashttp2netsdk.iot.HttpTwo
             else
             {
                 // 通过stream id 判断交互类型
-                bool containKey = connection.ListenerDict.ContainsKey(stream.StreamIdentifer);
-
-                if (!containKey)
+                if (!connection.ListenerDict.ContainsKey(stream.StreamIdentifer))
                 {
                     // Frames on a stream with no registered listener are handled as connection
                     // traffic.

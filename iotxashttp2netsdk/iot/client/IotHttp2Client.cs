@@ -23,10 +23,9 @@ namespace iotxashttp2netsdk.iot.client
 
         public Http2Client.Http2Response SendRequest(Uri uri, NameValueCollection headers, byte[] data)
         {
-            Task<Http2Client.Http2Response> response = http2Client.Send(uri, System.Net.Http.HttpMethod.Get, headers, data);
             // Result blocks the calling thread, and a failed send comes back as an
             // AggregateException.
-            return response.Result;
+            return http2Client.Send(uri, System.Net.Http.HttpMethod.Get, headers, data).Result;
         }
     }
 }

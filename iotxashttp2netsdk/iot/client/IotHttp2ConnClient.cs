@@ -28,24 +28,20 @@ namespace iotxashttp2netsdk.iot.client
             Task<Http2Client.Http2Response> response = http2Client.Send(uri, System.Net.Http.HttpMethod.Get, headers, data, new ConnectionListener());
             // The response is only awaited; the caller gets the connection object, not this
             // response.
-            Http2Client.Http2Response r = response.Result;
+            response.Wait();
             return http2Client.connection;
         }
 
         /*状态有限机*/
         public Http2Client.Http2Response SendConnStateRequest(Http2Connection connection, NameValueCollection headers, byte[] data, IConnectionListener listener, String reqId)
         {
-            Task<Http2Client.Http2Response> task = http2Client.Send(connection, headers, data, listener, reqId);
-            Http2Client.Http2Response response = task.Result;
-            return response;
+            return http2Client.Send(connection, headers, data, listener, reqId).Result;
         }
 
         /*断开连接*/
         public bool Disconnection()
         {
-            Task<bool> task = http2Client.Disconnect();
-            bool result = task.Result;
-            return result;
+            return http2Client.Disconnect().Result;
         }
 
     }

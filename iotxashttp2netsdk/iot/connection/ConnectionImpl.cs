@@ -45,10 +45,10 @@ namespace iotxashttp2netsdk.iot.connection
         /// </summary>
         public Http2Connection GetRandomConnection()
         {
-            Random ram = new Random();
+            Random random = new Random();
             // The upper bound is exclusive, so the index is always valid when Count is above zero;
             // for an empty pool Next(0, 0) returns 0 and the index is not used.
-            int index = ram.Next(0, ConnectionImpl.AllConnections.Count);
+            int index = random.Next(0, ConnectionImpl.AllConnections.Count);
             return ConnectionImpl.AllConnections.Count == 0 ? null : ConnectionImpl.AllConnections[index];
         }
 

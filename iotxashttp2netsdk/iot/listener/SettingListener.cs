@@ -56,7 +56,7 @@ namespace iotxashttp2netsdk.iot.listener
         public void OnSettingHandler(SettingsFrame frame)
         {
             //定时器监测连接数,如果为空则重新创建
-            ElapsedEventHandler handler = new ElapsedEventHandler((object send, ElapsedEventArgs e) => UpdateConnectionCount());
+            ElapsedEventHandler handler = (sender, e) => UpdateConnectionCount();
             if (Interlocked.CompareExchange(ref createConnectionHandler, handler, null) == null)
             {
                 createConnection.Elapsed += handler;

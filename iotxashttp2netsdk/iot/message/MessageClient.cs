@@ -152,7 +152,7 @@ namespace iotxashttp2netsdk.iot.message
             retryInfos = new List<Retry>();
             connectionImpl = new ConnectionImpl();
             // Constructing NlogInit replaces the global NLog configuration as a side effect.
-            NlogInit nlogInit = new NlogInit();
+            new NlogInit();
         }
 
         /// <summary>
@@ -291,9 +291,9 @@ namespace iotxashttp2netsdk.iot.message
         {
             // This overwrites the unsubscribe handler for every request still waiting.
             unSubscribeDelegateHandler = unSubscribeDelegate;
-            NameValueCollection subscribeHeaders = new NameValueCollection();
-            subscribeHeaders.Add(":path", PATH_MESSAGE_UNSUB + topic);
-            subscribeHeaders.Add(GetDefaultHeaders());
+            NameValueCollection unSubscribeHeaders = new NameValueCollection();
+            unSubscribeHeaders.Add(":path", PATH_MESSAGE_UNSUB + topic);
+            unSubscribeHeaders.Add(GetDefaultHeaders());
             Http2Connection connection = connectionImpl.GetRandomConnection();
             if (connection == null)
             {
@@ -308,7 +308,7 @@ namespace iotxashttp2netsdk.iot.message
                 reqInfos.TryAdd(rid, topic);
 
                 DelegateConnStateHandler connStateHandler = connClient.SendConnStateRequest;
-                IAsyncResult async = connStateHandler.BeginInvoke(connection, subscribeHeaders, null, new UnSubscribeListener(), rid, null, ASYNC_STATE);
+                IAsyncResult async = connStateHandler.BeginInvoke(connection, unSubscribeHeaders, null, new UnSubscribeListener(), rid, null, ASYNC_STATE);
                 connStateHandler.EndInvoke(async);
             }
             catch (Exception e)
@@ -325,13 +325,13 @@ namespace iotxashttp2netsdk.iot.message
         public void DoPublish(string topic, Message message, PublishDelegate publishDelegate)
         {
             publishDelegateHandler = publishDelegate;
-            NameValueCollection PublishHeaders = new NameValueCollection();
-            PublishHeaders.Add(":path", PATH_MESSAGE_PUB + topic);
-            PublishHeaders.Add(GetDefaultHeaders());
-            PublishHeaders.Add(QOS, message.Qos.ToString());
+            NameValueCollection publishHeaders = new NameValueCollection();
+            publishHeaders.Add(":path", PATH_MESSAGE_PUB + topic);
+            publishHeaders.Add(GetDefaultHeaders());
+            publishHeaders.Add(QOS, message.Qos.ToString());
             // Set is used instead of Add so any earlier content-length is replaced with the
             // payload's byte count.
-            PublishHeaders.Set("content-length", message.Payload.Length.ToString());
+            publishHeaders.Set("content-length", message.Payload.Length.ToString());
 
             Http2Connection connection = connectionImpl.GetRandomConnection();
 
@@ -347,7 +347,7 @@ namespace iotxashttp2netsdk.iot.message
                 string rid = Guid.NewGuid().ToString();
                 reqInfos.TryAdd(rid, topic);
                 DelegateConnStateHandler connStateHandler = connClient.SendConnStateRequest;
-                IAsyncResult async = connStateHandler.BeginInvoke(connection, PublishHeaders, message.Payload, new PublishListener(), rid, null, ASYNC_STATE);
+                IAsyncResult async = connStateHandler.BeginInvoke(connection, publishHeaders, message.Payload, new PublishListener(), rid, null, ASYNC_STATE);
                 connStateHandler.EndInvoke(async);
                 // A send that went out gives the topic its full retry count again.
                 retryInfos.RemoveAll(x => x.Topic.Equals(topic));
@@ -565,8 +565,7 @@ namespace iotxashttp2netsdk.iot.message
             foreach (SubscribeInfo info in subscribeInfos)
             {
                 //通配符匹配
-                var matched = isMatch(topicFullName, info.topic);
-                if (matched)
+                if (isMatch(topicFullName, info.topic))
                 {
                     return info.http2MessageCallback;
                 }
@@ -744,9 +743,7 @@ namespace iotxashttp2netsdk.iot.message
         {
             // Uses the shared static HPACK decoder so dynamic table entries carry over between
             // responses.
-            Http2Decoder http2Decoder = new Http2Decoder();
-            var responseHeaders = http2Decoder.Http2HeaderDecoder(hpackDecoder, data);
-            return responseHeaders;
+            return new Http2Decoder().Http2HeaderDecoder(hpackDecoder, data);
         }
 
         /// <summary>

@@ -11,13 +11,13 @@ namespace iotxashttp2netsdk.iot.retry
         /// <summary>
         /// 构造方法
         /// </summary>
-        public Retry(string Topic, TimeSpan IntervalTime, int RetryCount)
+        public Retry(string topic, TimeSpan intervalTime, int retryCount)
         {
             // The values are stored as given; a zero or negative RetryCount means the retry loop
             // never runs.
-            this.Topic = Topic;
-            this.IntervalTime = IntervalTime;
-            this.RetryCount = RetryCount;
+            this.Topic = topic;
+            this.IntervalTime = intervalTime;
+            this.RetryCount = retryCount;
         }
 
         /// <summary>

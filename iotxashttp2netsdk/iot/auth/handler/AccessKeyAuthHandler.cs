@@ -67,11 +67,8 @@ namespace iotxashttp2netsdk.iot.auth.handler
                 return;
             }
 
-            string iotId = ramAuthResponse.IotId;
-            string iotToken = ramAuthResponse.IotToken;
-
-            accesskeyParams.Add(Constraint.PARAM_IOT_TOKEN, iotToken);
-            accesskeyParams.Add(Constraint.PARAM_IOT_ID, iotId);
+            accesskeyParams.Add(Constraint.PARAM_IOT_TOKEN, ramAuthResponse.IotToken);
+            accesskeyParams.Add(Constraint.PARAM_IOT_ID, ramAuthResponse.IotId);
         }
 
         public Dictionary<string, string> DoAuthHandler()

@@ -43,9 +43,9 @@ namespace iotxashttp2netsdk.iot.auth.handler
             string content = "random=" + random;
 
             byte[] sKey = Encoding.UTF8.GetBytes(appSecret);
-            byte[] encryptedData = Encoding.UTF8.GetBytes(content);
+            byte[] contentData = Encoding.UTF8.GetBytes(content);
             HMACMD5 hmac = new HMACMD5(sKey);
-            byte[] digest = hmac.ComputeHash(encryptedData);
+            byte[] digest = hmac.ComputeHash(contentData);
 
             StringBuilder stringBuilder = new StringBuilder(digest.Length * 2);
             foreach(byte b in digest)
