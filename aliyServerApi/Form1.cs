@@ -172,7 +172,7 @@ namespace aliyServerApi
 
             btnReceive = new Button();
             btnReceive.Size = new Size(60, 20);
-            btnReceive.Location = new Point(tbDeviceName.Right - 60, tbDeviceName.Bottom + vgap);
+            btnReceive.Location = new Point(tbDeviceName.Right - btnReceive.Width, tbDeviceName.Bottom + vgap);
             btnReceive.Text = "订阅";
             btnReceive.TextAlign = ContentAlignment.MiddleCenter;
             Controls.Add(btnReceive);
@@ -210,7 +210,7 @@ namespace aliyServerApi
 
             btnPublish = new Button();
             btnPublish.Size = new Size(60, 20);
-            btnPublish.Location = new Point(tbMsgRecieve.Right - 60, tbMsgRecieve.Bottom + vgap);
+            btnPublish.Location = new Point(tbMsgRecieve.Right - btnPublish.Width, tbMsgRecieve.Bottom + vgap);
             btnPublish.Text = "发布";
             btnPublish.TextAlign = ContentAlignment.MiddleCenter;
             Controls.Add(btnPublish);
@@ -340,8 +340,7 @@ namespace aliyServerApi
             request.TopicFullName = "/" + request.ProductKey + "/" + deviceName + "/user/down";
 
             byte[] data = System.Text.Encoding.UTF8.GetBytes(tbMsgPublish.Text);
-            string base64str = System.Convert.ToBase64String(data);
-            request.MessageContent = base64str;
+            request.MessageContent = System.Convert.ToBase64String(data);
             request.Qos = 0;
 
             try

@@ -49,7 +49,7 @@ namespace aliyServerApi.utils
                 {
                     int fsLen = (int)fsRead.Length;
                     byte[] inArr = new byte[fsLen];
-                    int r = fsRead.Read(inArr, 0, inArr.Length);
+                    fsRead.Read(inArr, 0, inArr.Length);
 
                     if (inArr == null)
                         return modelObj;
